@@ -1,0 +1,77 @@
+using log4net;
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Reflection;
+using CsvHelper;
+using CsvHelper.TypeConversion;
+
+namespace VALRELIO.Helpers
+{
+    /// <summary>
+    /// Reads decimals whose decimal separator may differ from the running culture's.
+    /// </summary>
+    public class CsvDecimalCultureConverter : DefaultTypeConverter
+    {
+        private static readonly ILog Log = LogManager.GetLogger(MethodBase.GetCurrentMethod().DeclaringType);
+        public override object ConvertFromString(TypeConverterOptions options, string text)
+        {
+            Log.Debug("START text: " + text ?? "null");
+
+            decimal val = Decimal.MinValue;
+
+            try
+            {
+                // The machine's culture is tried first, so files matching local settings skip the
+                // fallback.
+                var culture = CultureInfo.CurrentCulture;
+
+                //Default parse
+                if (!Decimal.TryParse(text, NumberStyles.AllowDecimalPoint, culture, out val))
+                {
+
+                    // Tried in this order and the first that parses wins: "1,5" under a "."
+                    // culture fails with "." and succeeds with ",", giving 1.5.
+                    List<String> posibleSeparators = new List<String>();
+                    posibleSeparators.Add(".");
+                    posibleSeparators.Add(",");
+                    posibleSeparators.Add("·");
+                    posibleSeparators.Add("'");
+                    String currDecSeparator = culture.NumberFormat.NumberDecimalSeparator;
+
+                    // A fresh instance is writable, so only its decimal separator changes between
+                    // attempts.
+                    NumberFormatInfo decCustomFormat = new NumberFormatInfo();
+                    foreach (String decSep in posibleSeparators)
+                    {
+
+                        decCustomFormat.NumberDecimalSeparator = decSep;
+
+                        // Only digits and one decimal separator are accepted; signs, spaces and
+                        // group separators fail every attempt.
+                        if (Decimal.TryParse(text, NumberStyles.AllowDecimalPoint, decCustomFormat, out val))
+                        {
+                            break;
+                        }
+
+                    }
+
+                }
+
+            }
+            catch (Exception e)
+            {
+                string msg = "Error parsing text: " + text;
+                Log.Error(msg, e);
+            }
+
+            if (val == Decimal.MinValue)
+            {
+                throw new ArgumentException("Can't parse string to decimal of: " + text);
+            }
+
+            Log.Debug("END val: " + val);
+            return val;
+        }
+    }
+}

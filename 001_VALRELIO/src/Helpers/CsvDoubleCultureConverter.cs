@@ -1,0 +1,77 @@
+using log4net;
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Reflection;
+using CsvHelper;
+using CsvHelper.TypeConversion;
+
+namespace VALRELIO.Helpers
+{
+    /// <summary>
+    /// Reads doubles with the same separator fallback as the decimal converter.
+    /// </summary>
+    public class CsvDoubleCultureConverter : DefaultTypeConverter
+    {
+        private static readonly ILog Log = LogManager.GetLogger(MethodBase.GetCurrentMethod().DeclaringType);
+        public override object ConvertFromString(TypeConverterOptions options, string text)
+        {
+            Log.Debug("START text: " + text ?? "null");
+
+            Double val = Double.MinValue;
+
+            try
+            {
+                // The running culture gets the first attempt; the list below is consulted only
+                // when it fails.
+                var culture = CultureInfo.CurrentCulture;
+
+                //Default parse
+                if (!Double.TryParse(text, NumberStyles.AllowDecimalPoint, culture, out val))
+                {
+
+                    // Order decides ties: the first separator that yields a parse is kept, e.g.
+                    // "2,25" becomes 2.25 on the "," pass.
+                    List<String> posibleSeparators = new List<String>();
+                    posibleSeparators.Add(".");
+                    posibleSeparators.Add(",");
+                    posibleSeparators.Add("·");
+                    posibleSeparators.Add("'");
+                    String currDecSeparator = culture.NumberFormat.NumberDecimalSeparator;
+
+                    // Its decimal separator is overwritten on each pass.
+                    NumberFormatInfo decCustomFormat = new NumberFormatInfo();
+                    foreach (String decSep in posibleSeparators)
+                    {
+
+                        decCustomFormat.NumberDecimalSeparator = decSep;
+
+                        // AllowDecimalPoint alone rejects signs, whitespace and thousands
+                        // separators.
+                        if (Double.TryParse(text, NumberStyles.AllowDecimalPoint, decCustomFormat, out val))
+                        {
+                            break;
+                        }
+
+                    }
+
+                }
+
+            }
+            catch (Exception e)
+            {
+                // The exception is logged and not rethrown here.
+                string msg = "Error parsing text: " + text;
+                Log.Error(msg, e);
+            }
+
+            if (val == Double.MinValue)
+            {
+                throw new ArgumentException("Can't parse string to double of: " + text);
+            }
+
+            Log.Debug("END val: " + val);
+            return val;
+        }
+    }
+}

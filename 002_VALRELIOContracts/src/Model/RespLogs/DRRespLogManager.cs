@@ -1,0 +1,28 @@
+using System.IO;
+using VALRELIO.Contracts.Resources;
+using VALRELIO.Contracts.Services;
+using log4net;
+
+namespace VALRELIO.Contracts.Model.RespLogs
+{
+    /// <summary>
+    /// Expects 20 DR responses.
+    /// </summary>
+    public class DRRespLogManager : RespLogManager<DRRespLog>
+    {
+        public static string CSV_PATH = Path.Combine(StringConstants.CsvRespFolder, "DR.csv");
+
+        public DRRespLogManager() : base(20, CSV_PATH)
+        {}
+
+        protected override int? GetSubtestScoreCount(WmtResult rslt)
+        {
+            // Scores the result first when the DR ratio is null.
+            if (rslt.DRScoreRatio == null)
+            {
+                rslt.CalculateScore();
+            }
+            return rslt.GetDRScoreCount();
+        }
+    }
+}

@@ -1,0 +1,12 @@
+using Licensing.Extensions;
+using System;
+
+namespace Licensing.Model
+{
+	public class EncryptedFileInfo
+	{
+		public string PsychName { get; set; }
+		public string RegCode { get; set; }
+		public DateTime? ExpiryDate { get; set; }
+	}
+}
