@@ -1,5 +1,5 @@
 using log4net;
-using GalaSoft.MvvmLight.Command;
+using GalaSoft.MvvmLight.CommandWpf;
 using GalaSoft.MvvmLight.Messaging;
 using VALRELIO.Contracts.Helpers;
 using VALRELIO.Contracts.Model;

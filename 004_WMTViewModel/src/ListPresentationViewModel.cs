@@ -44,6 +44,8 @@ namespace WMT.ViewModel
         public ListPresentationViewModel(IWmtQRepo dataRepo, IFrameNavigationService navigationService)
         {
             _navigationService = navigationService;
+            _qService = dataRepo;
+            WmtQs = _qService.GetQsByQNum();
         }
 
         #endregion Constructors 

@@ -1,7 +1,7 @@
 using System;
 using System.IO;
 using GalaSoft.MvvmLight.Command;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using GalaSoft.MvvmLight.Messaging;
 using log4net;
 using VALRELIO.Contracts.Helpers;

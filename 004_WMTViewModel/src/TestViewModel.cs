@@ -4,7 +4,7 @@ using VALRELIO.Contracts.Helpers;
 using VALRELIO.Contracts.Resources;
 using VALRELIO.Contracts.Services;
 using VALRELIO.Contracts.Model;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using GalaSoft.MvvmLight.Command;
 
 namespace WMT.ViewModel

@@ -7,7 +7,7 @@ using VALRELIO.Contracts.Resources;
 using VALRELIO.Contracts.Services;
 using VALRELIO.Properties;
 using log4net;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 
 namespace VALRELIO.Helpers
 {

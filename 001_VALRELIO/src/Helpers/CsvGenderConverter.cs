@@ -1,4 +1,5 @@
 using System.Reflection;
+using CsvHelper;
 using CsvHelper.Configuration;
 using CsvHelper.TypeConversion;
 using VALRELIO.Contracts.Model;
@@ -14,7 +15,7 @@ namespace VALRELIO.Helpers
     /// Convert from object to string
     /// Set a non integer value for Other, since this is the default value
     /// </summary>
-    public override string ConvertToString(TypeConverterOptions options, object value)
+    public override string ConvertToString(object value, IWriterRow row, MemberMapData memberMapData)
     {
       Log.Debug("START");
 
@@ -27,15 +28,15 @@ namespace VALRELIO.Helpers
         if (gender == Gender.Other)
         {
           Log.Debug("END");
-          return base.ConvertToString(options, "?");
+          return base.ConvertToString("?", row, memberMapData);
         }
       }
       Log.Debug("END");
 
-      return base.ConvertToString(options, value);
+      return base.ConvertToString(value, row, memberMapData);
     }
 
-    public override object ConvertFromString(TypeConverterOptions options, string text)
+    public override object ConvertFromString(string text, IReaderRow row, MemberMapData memberMapData)
     {
       Log.Debug("START");
 

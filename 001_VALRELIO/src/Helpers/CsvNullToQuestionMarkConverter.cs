@@ -2,6 +2,7 @@ using log4net;
 using System;
 using System.Reflection;
 using CsvHelper;
+using CsvHelper.Configuration;
 using CsvHelper.TypeConversion;
 
 //Converter to display "?" when null is passed instead of "" (default behaviour)
@@ -13,18 +14,18 @@ namespace VALRELIO.Helpers
     public class CsvNullToQuestionMarkConverter : DefaultTypeConverter
     {
         private static readonly ILog Log = LogManager.GetLogger(MethodBase.GetCurrentMethod().DeclaringType);
-        public override string ConvertToString(TypeConverterOptions options, object value)
+        public override string ConvertToString(object value, IWriterRow row, MemberMapData memberMapData)
         {
             Log.Debug("START value: "+value);
             // Only null maps to "?"; an empty string is still written empty.
             if (value == null)
             {
                 Log.Debug("END");
-                return base.ConvertToString(options, "?");
+                return base.ConvertToString("?", row, memberMapData);
             }
 
             Log.Debug("END");
-            return base.ConvertToString(options, value);
+            return base.ConvertToString(value, row, memberMapData);
         }
 
     }

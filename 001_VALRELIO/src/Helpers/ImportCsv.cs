@@ -9,7 +9,7 @@ using VALRELIO.Contracts.Helpers;
 using VALRELIO.Contracts.Model;
 using VALRELIO.Contracts.Services;
 using log4net;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 
 namespace VALRELIO.Helpers
 {
@@ -68,6 +68,8 @@ namespace VALRELIO.Helpers
 				using( var reader = new CsvReader( stream ) )
 				{
 					var rdr = new CsvReader( stream );
+					rdr.Configuration.TypeConverterCache.AddConverter<decimal>( new CsvDecimalCultureConverter() );
+					rdr.Configuration.TypeConverterCache.AddConverter<double>( new CsvDoubleCultureConverter() );
 					// These subtest objects are created once and shared by every score made in
 					// this import.
 					var irSubTest = new WmtSubtest( WmtSubtestNames.IRDR );
@@ -82,6 +84,8 @@ namespace VALRELIO.Helpers
 					// Fields are fetched by header name. A missing column or an unparsable value
 					// throws and ends the import at that row, and rows saved before it stay in the
 					// database.
+					rdr.Read();
+					rdr.ReadHeader();
 					while( rdr.Read() )
 					{
 						currentLine++;

@@ -6,7 +6,7 @@ using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Messaging;
 using GalaSoft.MvvmLight.Command;
 
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 
 using VALRELIO.Contracts;
 using VALRELIO.Contracts.Helpers;

@@ -4,7 +4,7 @@ using System.Windows;
 
 using GalaSoft.MvvmLight.Ioc;
 
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 
 using VALRELIO.Contracts;
 using VALRELIO.Contracts.Helpers;
@@ -14,6 +14,7 @@ using VALRELIO.Contracts.Services;
 using VALRELIO.Helpers;
 using VALRELIO.Services;
 using VALRELIO.Model;
+using WMT.ViewModel;
 
 using log4net;
 
@@ -53,6 +54,7 @@ namespace VALRELIO.ViewModel
             SimpleIoc.Default.Register<IXpsService, XpsService>();
             SimpleIoc.Default.Register<VALRELIO.Contracts.Services.IChartService, VALRELIO.Contracts.Services.ChartService>();
             SimpleIoc.Default.Register<IDBVersionService, DBVersionService>();
+            SimpleIoc.Default.Register<IPlugInHost, PlugInHost>();
 
             SetupNavigation();
 
@@ -66,6 +68,7 @@ namespace VALRELIO.ViewModel
             SimpleIoc.Default.Register<PatientsViewModel>();
             SimpleIoc.Default.Register<ModifyDummyNamesViewModel>();
             SimpleIoc.Default.Register<ExampleViewModel>();
+            SimpleIoc.Default.Register<DialogViewModel>();
             SimpleIoc.Default.Register<PasswordViewModel>();
             SimpleIoc.Default.Register<CountdownViewModel>();
             SimpleIoc.Default.Register<TimingInfoViewModel>();

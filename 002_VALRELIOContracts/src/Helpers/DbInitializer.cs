@@ -138,9 +138,9 @@ namespace VALRELIO.Contracts.Helpers
                 // This get release version
                 Version gpmVersion = System.Reflection.Assembly.GetEntryAssembly().GetName().Version;
 
-                // A record is added only when the stored latest version compares below the running
-                // version. Equal or older versions add nothing.
-                if (gpmVersion != null && lastDbVersion.CompareTo(gpmVersion) < 0)
+                // A record is added when none is stored yet or the stored latest version compares
+                // below the running version. Equal or older versions add nothing.
+                if (gpmVersion != null && (lastDbVersion == null || lastDbVersion.CompareTo(gpmVersion) < 0))
                 {
                     // Create a new DBVersion record
                     DBVersion newDbVersion = new DBVersion

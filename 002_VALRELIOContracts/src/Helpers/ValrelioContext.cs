@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Data.Entity;
+using System.Linq;
 using VALRELIO.Contracts.Model;
 
 namespace VALRELIO.Contracts.Helpers
@@ -44,6 +45,15 @@ namespace VALRELIO.Contracts.Helpers
         public DbSet<Model.ScreenLogs.ScreenLog> ScreenLogs { get; set; }
         public DbSet<FingerPrint> FingerPrints { get; set; }
         public DbSet<DbLicense> DbLicenses { get; set; }
+        /// <summary>
+        /// Returns the stored result with its responses and oral subtest scores loaded
+        /// </summary>
+        public WmtResult CompleteWmtResult(WmtResult result)
+        {
+            return WmtResults.Include(r => r.Responses).Include(r => r.OralSubtestScores)
+                .Single(r => r.Id == result.Id);
+        }
+
         protected override void OnModelCreating(DbModelBuilder modelBuilder)
         {
             // Default is cascading deletes

@@ -10,7 +10,7 @@ using System.Reflection;
 using VALRELIO.Contracts.Helpers;
 using VALRELIO.Contracts.Model;
 using VALRELIO.Contracts.Services;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using Microsoft.Win32;
 
 namespace Licensing.Model

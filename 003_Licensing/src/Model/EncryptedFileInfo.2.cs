@@ -3,7 +3,7 @@ using System;
 
 namespace Licensing.Model
 {
-	public class EncryptedFileInfo
+	public partial class EncryptedFileInfo
 	{
 		public string PsychName { get; set; }
 		public string RegCode { get; set; }

@@ -3,7 +3,7 @@ namespace Licensing.Model
     /// <summary>
     /// Paths for the temp, output and key files, plus the current encryption key.
     /// </summary>
-    public class EncryptedFileInfo
+    public partial class EncryptedFileInfo
     {
 
         /// <summary>

@@ -27,7 +27,7 @@ namespace VALRELIO.Contracts.Model.RespLogs
     /// <summary>
     /// Same columns as the recognition base map.
     /// </summary>
-    public class DRRespLogMap : CsvHelper.Configuration.CsvClassMap<DRRespLog>
+    public class DRRespLogMap : CsvHelper.Configuration.ClassMap<DRRespLog>
     {
         public DRRespLogMap()
         {

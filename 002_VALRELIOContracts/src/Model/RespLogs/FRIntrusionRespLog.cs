@@ -20,7 +20,7 @@ namespace VALRELIO.Contracts.Model.RespLogs
     /// <summary>
     /// Same columns as the intrusion base map.
     /// </summary>
-    public class FRIntrusionRespLogMap : CsvHelper.Configuration.CsvClassMap<FRIntrusionRespLog>
+    public class FRIntrusionRespLogMap : CsvHelper.Configuration.ClassMap<FRIntrusionRespLog>
     {
         public FRIntrusionRespLogMap()
         {

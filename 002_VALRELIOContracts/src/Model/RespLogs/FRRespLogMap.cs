@@ -2,7 +2,7 @@ using VALRELIO.Contracts.Model.ScreenLogs;
 
 namespace VALRELIO.Contracts.Model.RespLogs
 {
-    public class FRRespLogMap : CsvHelper.Configuration.CsvClassMap<FRRespLog>
+    public class FRRespLogMap : CsvHelper.Configuration.ClassMap<FRRespLog>
     {
         public FRRespLogMap()
         {

@@ -29,7 +29,7 @@ namespace VALRELIO.Contracts.Model.RespLogs
     /// <summary>
     /// Same columns as the recognition base map, in the same order.
     /// </summary>
-    public class IRRespLogMap : CsvHelper.Configuration.CsvClassMap<IRRespLog>
+    public class IRRespLogMap : CsvHelper.Configuration.ClassMap<IRRespLog>
     {
         public IRRespLogMap()
         {

@@ -28,7 +28,7 @@ namespace VALRELIO.Contracts.Model.RespLogs
     /// <summary>
     /// Intrusion rows write the intrusion text in place of UpOrDown and NewCount.
     /// </summary>
-    public class IntrusionRespLogMap : CsvHelper.Configuration.CsvClassMap<IntrusionRespLog>
+    public class IntrusionRespLogMap : CsvHelper.Configuration.ClassMap<IntrusionRespLog>
     {
         public IntrusionRespLogMap()
         {

@@ -22,7 +22,7 @@ namespace VALRELIO.Contracts.Model.RespLogs
     /// <summary>
     /// Same columns as the intrusion base map.
     /// </summary>
-    public class LDFRIntrusionRespLogMap : CsvHelper.Configuration.CsvClassMap<LDFRIntrusionRespLog>
+    public class LDFRIntrusionRespLogMap : CsvHelper.Configuration.ClassMap<LDFRIntrusionRespLog>
     {
         public LDFRIntrusionRespLogMap()
         {

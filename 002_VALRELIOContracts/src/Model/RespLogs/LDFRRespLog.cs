@@ -22,7 +22,7 @@ namespace VALRELIO.Contracts.Model.RespLogs
     /// <summary>
     /// Same columns as the recall base map.
     /// </summary>
-    public class LDFRRespLogMap : CsvHelper.Configuration.CsvClassMap<LDFRRespLog>
+    public class LDFRRespLogMap : CsvHelper.Configuration.ClassMap<LDFRRespLog>
     {
         public LDFRRespLogMap()
         {

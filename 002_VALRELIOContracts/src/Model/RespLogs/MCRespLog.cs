@@ -29,7 +29,7 @@ namespace VALRELIO.Contracts.Model.RespLogs
     /// <summary>
     /// Same columns as the recognition base map.
     /// </summary>
-    public class MCRespLogMap : CsvHelper.Configuration.CsvClassMap<MCRespLog>
+    public class MCRespLogMap : CsvHelper.Configuration.ClassMap<MCRespLog>
     {
         public MCRespLogMap()
         {

@@ -27,7 +27,7 @@ namespace VALRELIO.Contracts.Model.RespLogs
     /// <summary>
     /// Adds the Response column to the base columns.
     /// </summary>
-    public class PARespLogMap : CsvHelper.Configuration.CsvClassMap<PARespLog>
+    public class PARespLogMap : CsvHelper.Configuration.ClassMap<PARespLog>
     {
         public PARespLogMap()
         {

@@ -33,7 +33,7 @@ namespace VALRELIO.Contracts.Model.RespLogs
     /// <summary>
     /// Recall CSV column layout, shared by FR and LDFR rows.
     /// </summary>
-    public class RecallRespLogMap : CsvHelper.Configuration.CsvClassMap<RecallRespLog>
+    public class RecallRespLogMap : CsvHelper.Configuration.ClassMap<RecallRespLog>
     {
         public RecallRespLogMap()
         {

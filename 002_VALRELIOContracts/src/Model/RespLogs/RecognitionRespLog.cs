@@ -33,7 +33,7 @@ namespace VALRELIO.Contracts.Model.RespLogs
     /// <summary>
     /// Recognition CSV column layout shared by IR, DR and MC.
     /// </summary>
-    public class RecognitionRespLogMap : CsvHelper.Configuration.CsvClassMap<RecognitionRespLog>
+    public class RecognitionRespLogMap : CsvHelper.Configuration.ClassMap<RecognitionRespLog>
     {
         public RecognitionRespLogMap()
         {

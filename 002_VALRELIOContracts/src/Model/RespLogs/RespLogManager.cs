@@ -54,6 +54,7 @@ namespace VALRELIO.Contracts.Model.RespLogs
                             RespLog.ConfigureCsvWriter(respLog, csvHelper);
 
                             csvHelper.WriteHeader<RL>();
+                            csvHelper.NextRecord();
                             sw.Flush();
                         }
                     }

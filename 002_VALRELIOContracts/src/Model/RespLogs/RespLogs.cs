@@ -1,7 +1,7 @@
 using System;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using VALRELIO.Contracts.Services;
 using System.IO;
 using CsvHelper;
@@ -81,6 +81,7 @@ namespace VALRELIO.Contracts.Model.RespLogs
                             csvHelper.WriteRecord(this as RecallRespLog);
                         else
                             csvHelper.WriteRecord(this);
+                        csvHelper.NextRecord();
                         sw.Flush();
                     }
                 }
@@ -150,7 +151,7 @@ namespace VALRELIO.Contracts.Model.RespLogs
     /// <summary>
     /// Fallback column layout for logs matching no subtype.
     /// </summary>
-    public sealed class RespLogBaseMap : CsvClassMap<RespLog>
+    public sealed class RespLogBaseMap : ClassMap<RespLog>
     {
         public RespLogBaseMap()
         {

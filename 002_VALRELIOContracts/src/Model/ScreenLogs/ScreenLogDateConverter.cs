@@ -1,0 +1,26 @@
+using System;
+using System.Globalization;
+using CsvHelper;
+using CsvHelper.Configuration;
+using CsvHelper.TypeConversion;
+
+namespace VALRELIO.Contracts.Model.ScreenLogs
+{
+    /// <summary>
+    /// Writes the date and time of a log to its CSV file with milliseconds, and reads it back.
+    /// </summary>
+    public class ScreenLogDateConverter : DefaultTypeConverter
+    {
+        public const string FORMAT = "yyyy-MM-dd HH:mm:ss.fff";
+
+        public override string ConvertToString(object value, IWriterRow row, MemberMapData memberMapData)
+        {
+            return ((DateTime)value).ToString(FORMAT, CultureInfo.InvariantCulture);
+        }
+
+        public override object ConvertFromString(string text, IReaderRow row, MemberMapData memberMapData)
+        {
+            return DateTime.ParseExact(text, FORMAT, CultureInfo.InvariantCulture);
+        }
+    }
+}

@@ -1,0 +1,186 @@
+using System.Collections.ObjectModel;
+using System.Linq;
+
+namespace VALRELIO.Contracts.Model
+{
+    /// <summary>
+    /// The result of one word memory test: its responses, oral scores and intrusions, how far it
+    /// has come, and the score ratio of each subtest.
+    /// </summary>
+    public class WmtResult : TestResult
+    {
+        #region Constants
+
+        /// <summary>
+        /// IR, DR, FR and LDFR have a prompt and a target answer for each of the 20 questions;
+        /// MC and PA one answer each.
+        /// </summary>
+        private const int PAIRED_MAX = 40;
+        private const int SINGLE_MAX = 20;
+
+        #endregion
+
+        #region Properties
+
+        public virtual Language Language { get; set; }
+
+        public bool IsOral { get; set; }
+
+        public bool IsIRCompleted { get; set; }
+
+        public bool IsDRCompleted { get; set; }
+
+        public bool IsMCCompleted { get; set; }
+
+        public bool IsPACompleted { get; set; }
+
+        public bool IsFRCompleted { get; set; }
+
+        public bool IsLDFRCompleted { get; set; }
+
+        /// <summary>
+        /// Gets or sets whether the examiner aborted the test administration
+        /// </summary>
+        public bool IsAbortTestAdmin { get; set; }
+
+        public WmtSubtestNames NextSubtest { get; set; }
+
+        public decimal? IRScoreRatio { get; set; }
+
+        public decimal? DRScoreRatio { get; set; }
+
+        public decimal? MCScoreRatio { get; set; }
+
+        public decimal? PAScoreRatio { get; set; }
+
+        public decimal? FRScoreRatio { get; set; }
+
+        public decimal? LDFRScoreRatio { get; set; }
+
+        public double? IRAvgRT { get; set; }
+
+        public double? DRAvgRT { get; set; }
+
+        public double? MCAvgRT { get; set; }
+
+        public virtual ObservableCollection<WmtResponse> Responses { get; set; }
+
+        public virtual ObservableCollection<OralSubtestScore> OralSubtestScores { get; set; }
+
+        public virtual ObservableCollection<WmtFRIntrusion> FRIntrusions { get; set; }
+
+        public virtual ObservableCollection<WmtLDFRIntrusion> LDFRIntrusions { get; set; }
+
+        #endregion
+
+        #region Constructors
+
+        public WmtResult()
+        {
+            NextSubtest = WmtSubtestNames.NotStarted;
+            Responses = new ObservableCollection<WmtResponse>();
+            OralSubtestScores = new ObservableCollection<OralSubtestScore>();
+            FRIntrusions = new ObservableCollection<WmtFRIntrusion>();
+            LDFRIntrusions = new ObservableCollection<WmtLDFRIntrusion>();
+        }
+
+        public WmtResult(Patient patient, Language language) : this()
+        {
+            Patient = patient;
+            Language = language;
+            TestDate = System.DateTime.Now;
+        }
+
+        #endregion
+
+        #region Scoring
+
+        /// <summary>
+        /// Sets the score ratio of each subtest that has answers: correct answers over the most
+        /// there can be. A subtest without answers keeps a null ratio.
+        /// </summary>
+        public void CalculateScore()
+        {
+            IRScoreRatio = Ratio(GetIRScoreCount(), PAIRED_MAX);
+            DRScoreRatio = Ratio(GetDRScoreCount(), PAIRED_MAX);
+            MCScoreRatio = Ratio(GetMCScoreCount(), SINGLE_MAX);
+            PAScoreRatio = Ratio(GetPAScoreCount(), SINGLE_MAX);
+            FRScoreRatio = Ratio(GetFRScoreCount(), PAIRED_MAX);
+            LDFRScoreRatio = Ratio(GetLDFRScoreCount(), PAIRED_MAX);
+        }
+
+        /// <summary>
+        /// Prompts and targets recognised in IR; null without IR answers
+        /// </summary>
+        public int? GetIRScoreCount()
+        {
+            if (!Responses.Any(r => r.IRPrompt != null || r.IRTarget != null))
+                return null;
+            return Responses.Count(r => r.IRPrompt != null && r.IRPrompt == r.WmtQ.Prompt) +
+                   Responses.Count(r => r.IRTarget != null && r.IRTarget == r.WmtQ.Target);
+        }
+
+        /// <summary>
+        /// Prompts and targets recognised in DR; null without DR answers
+        /// </summary>
+        public int? GetDRScoreCount()
+        {
+            if (!Responses.Any(r => r.DRPrompt != null || r.DRTarget != null))
+                return null;
+            return Responses.Count(r => r.DRPrompt != null && r.DRPrompt == r.WmtQ.Prompt) +
+                   Responses.Count(r => r.DRTarget != null && r.DRTarget == r.WmtQ.Target);
+        }
+
+        /// <summary>
+        /// Targets chosen in multiple choice; null without MC answers
+        /// </summary>
+        public int? GetMCScoreCount()
+        {
+            if (!Responses.Any(r => r.MC != null))
+                return null;
+            return Responses.Count(r => r.MC != null && r.MC == r.WmtQ.Target);
+        }
+
+        /// <summary>
+        /// Paired associates answered correctly; null without PA answers
+        /// </summary>
+        public int? GetPAScoreCount()
+        {
+            if (!Responses.Any(r => r.PACorrect != null))
+                return null;
+            return Responses.Count(r => r.PACorrect == true);
+        }
+
+        /// <summary>
+        /// Prompts and targets recalled at least once in FR; null without FR answers
+        /// </summary>
+        public int? GetFRScoreCount()
+        {
+            if (!Responses.Any(r => r.FRPrompt != null || r.FRTarget != null))
+                return null;
+            return Responses.Count(r => r.FRPrompt > 0) + Responses.Count(r => r.FRTarget > 0);
+        }
+
+        /// <summary>
+        /// Prompts and targets recalled at least once in LDFR; null without LDFR answers
+        /// </summary>
+        public int? GetLDFRScoreCount()
+        {
+            if (!Responses.Any(r => r.LDFRPrompt != null || r.LDFRTarget != null))
+                return null;
+            return Responses.Count(r => r.LDFRPrompt > 0) + Responses.Count(r => r.LDFRTarget > 0);
+        }
+
+        private static decimal? Ratio(int? count, int max)
+        {
+            return count.HasValue ? (decimal)count.Value / max : (decimal?)null;
+        }
+
+        #endregion
+
+        public override string ToString()
+        {
+            return "WmtResult " + Id + " " + Patient + " " + Language + " next: " + NextSubtest;
+        }
+    }
+}

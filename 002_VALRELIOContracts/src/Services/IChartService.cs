@@ -1,0 +1,9 @@
+namespace VALRELIO.Contracts.Services
+{
+    /// <summary>
+    /// Charts of results.
+    /// </summary>
+    public interface IChartService
+    {
+    }
+}

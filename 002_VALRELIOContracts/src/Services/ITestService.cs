@@ -1,0 +1,9 @@
+namespace VALRELIO.Contracts.Services
+{
+    /// <summary>
+    /// Services of the test window.
+    /// </summary>
+    public interface ITestService
+    {
+    }
+}
