@@ -231,15 +231,15 @@ namespace VALRELIO.Helpers
 		}
 
 		/// <summary>
-		/// Searches the top level only. DirectoryInfo.GetFiles throws DirectoryNotFoundException
-		/// when the folder is absent.
+		/// Searches the top level only. An absent folder has no files, so its images count as
+		/// missing and the next base folder is still tried.
 		/// </summary>
 		private FileInfo[] GetPngFiles( string folder )
 		{
 			Log.Debug( "START" );
 			var directoryInfo = new DirectoryInfo( folder );
 			Log.Debug( "END" );
-			return directoryInfo.GetFiles( "*.png", SearchOption.TopDirectoryOnly );
+			return directoryInfo.Exists ? directoryInfo.GetFiles( "*.png", SearchOption.TopDirectoryOnly ) : new FileInfo[0];
 		}
 	}
 

@@ -54,7 +54,9 @@ namespace VALRELIO.Helpers
                         {
                             break;
                         }
-
+                        // A failed TryParse leaves 0 in val: put the marker back so that text no
+                        // separator reads is refused below instead of read as 0.
+                        val = Decimal.MinValue;
                     }
 
                 }

@@ -76,17 +76,22 @@ namespace VALRELIO.Contracts.Model.ScreenLogs
         /// </summary>
         public static void WriteHeader<T>() where T : ScreenLog, new()
         {
+            WriteHeader(typeof(T));
+        }
+
+        private static void WriteHeader(Type logType)
+        {
             try
             {
-                var path = CsvPath(typeof(T));
+                var path = CsvPath(logType);
                 Directory.CreateDirectory(Path.GetDirectoryName(path));
                 if (File.Exists(path) && new FileInfo(path).Length > 0)
                     return;
                 using (var sw = new StreamWriter(path, true))
                 using (var csv = new CsvWriter(sw))
                 {
-                    csv.Configuration.RegisterClassMap(MapOf(typeof(T)));
-                    csv.WriteHeader<T>();
+                    csv.Configuration.RegisterClassMap(MapOf(logType));
+                    csv.WriteHeader(logType);
                     csv.NextRecord();
                 }
             }
@@ -112,13 +117,14 @@ namespace VALRELIO.Contracts.Model.ScreenLogs
         }
 
         /// <summary>
-        /// Adds the log to the database and appends it to its CSV file. Returns false if either
-        /// fails; both are always attempted.
+        /// Adds the log to the database and appends it to its CSV file, headed first if the file
+        /// is new. Returns false if either fails; both are always attempted.
         /// </summary>
         public bool WriteRecord()
         {
             Log.Debug("START " + ScreenName + " " + ScreenAction);
             bool written = ServiceLocator.Current.GetInstance<IWmtService>().AddScreenLog(this) != null;
+            WriteHeader(GetType());
             try
             {
                 var path = CsvPath(GetType());
