@@ -66,9 +66,7 @@ namespace WMT.ViewModel
             
             if (WmtResult.Language.IsTranslatedSubInstructions)
             {
-                // This path already starts with WmtCommonImagesPath and is then resolved against
-                // the base paths again, unlike the Done image path in FRViewModel.
-                path = Path.Combine(StringConstants.WmtCommonImagesPath, WmtResult.Language.Name, "Instructions\\", "PA\\", "Begin.png");
+                path = Path.Combine(WmtResult.Language.Name, "Instructions\\", "PA\\", "Begin.png");
                 BeginButtonImageUriString = StringConstants.GetPathFromPossibleBasePaths(path, StringConstants.WmtCommonImagesPath, StringConstants.BaseWmtAppDataImagesPath);
             }
         }

@@ -49,11 +49,12 @@ namespace VALRELIO.Contracts.Model
         public bool IsTargetLeft { get; set; }
 
         /// <summary>
-        /// Returns the nine items that multiple choice offers
+        /// Returns the eight items that multiple choice offers for the prompt: the target and the
+        /// seven words that MC scoring takes as wrong answers
         /// </summary>
         public IEnumerable<WmtQItem> GetWmtQItems()
         {
-            return new[] { Prompt, Target, Foil, TFoil, DFoil, DTFoil, Bizarre, Extra1, Extra2 };
+            return new[] { Target, Foil, TFoil, DFoil, DTFoil, Bizarre, Extra1, Extra2 };
         }
 
         public override string ToString()
