@@ -6,13 +6,13 @@ using log4net;
 namespace VALRELIO.Contracts.Model.RespLogs
 {
     /// <summary>
-    /// Expects 20 DR responses.
+    /// Expects 40 DR responses, a prompt and a target per question.
     /// </summary>
     public class DRRespLogManager : RespLogManager<DRRespLog>
     {
         public static string CSV_PATH = Path.Combine(StringConstants.CsvRespFolder, "DR.csv");
 
-        public DRRespLogManager() : base(20, CSV_PATH)
+        public DRRespLogManager() : base(40, CSV_PATH)
         {}
 
         protected override int? GetSubtestScoreCount(WmtResult rslt)

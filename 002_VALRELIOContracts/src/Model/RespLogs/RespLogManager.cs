@@ -88,6 +88,8 @@ namespace VALRELIO.Contracts.Model.RespLogs
                 {
                     using (var csvHelper = new CsvReader(sr))
                     {
+                        // The rows hold no TestResult columns: only the log's own fields are read.
+                        csvHelper.Configuration.IgnoreReferences = true;
                         var rlType = typeof (T);
                         // Rows are sorted by QNum so the trimming keeps file order within each
                         // question.
