@@ -17,6 +17,12 @@ namespace VALRELIO.Tests
     {
         private static IWmtService Service { get { return ServiceLocator.Current.GetInstance<IWmtService>(); } }
 
+        public RespLogTests()
+        {
+            if (Directory.Exists(StringConstants.CsvRespFolder))
+                Directory.Delete(StringConstants.CsvRespFolder, true);
+        }
+
         // Each subtest logged as its screen logs it (question 3 answered wrong), then verified.
         [Theory]
         [InlineData("IR")]
@@ -28,8 +34,9 @@ namespace VALRELIO.Tests
         public void SubtestLogIsVerifiedAgainstItsResult(string subtest)
         {
             var qs = Service.GetQsSortedList();
+            // Two results log to the same file; each is verified against its own rows.
+            Assert.Equal(string.Empty, WriteAndVerify(subtest, NewResult(), qs));
             var result = NewResult();
-
             Assert.Equal(string.Empty, WriteAndVerify(subtest, result, qs));
             using (var context = new ValrelioContext())
             {
@@ -124,14 +131,11 @@ namespace VALRELIO.Tests
         private static string Verify<T>(RespLogManager<T> manager, List<RespLog> logs, List<WmtQ> qs,
             WmtResult result) where T : RespLog, new()
         {
-            // A log file keeps the rows of every result: the folder is made anew.
-            var folder = StringConstants.CsvRespFolder;
-            if (Directory.Exists(folder))
-                Directory.Delete(folder, true);
             manager.WriteLogHeader<T>();
             manager.WriteLogHeader<T>();
             Assert.All(logs, l => Assert.True(l.WriteRecord()));
-            Assert.Equal(logs.Count + 1, File.ReadAllLines(Directory.GetFiles(folder).Single()).Length);
+            var lines = File.ReadAllLines(Directory.GetFiles(StringConstants.CsvRespFolder).Single());
+            Assert.Single(lines, l => l.StartsWith("Id,"));
             return manager.VerifySubtestScoreFromRespLogs(qs, result);
         }
     }

@@ -91,9 +91,11 @@ namespace VALRELIO.Contracts.Model.RespLogs
                         // The rows hold no TestResult columns: only the log's own fields are read.
                         csvHelper.Configuration.IgnoreReferences = true;
                         var rlType = typeof (T);
-                        // Rows are sorted by QNum so the trimming keeps file order within each
-                        // question.
-                        List<T> respLogs = csvHelper.GetRecords<T>().OrderBy(rl => rl.QNum).ToList();
+                        // The file holds the rows of every result: only this result's rows are
+                        // read. They are sorted by QNum so the trimming keeps file order within
+                        // each question.
+                        List<T> respLogs = csvHelper.GetRecords<T>().Where(rl => rl.TestResultId == rslt.Id)
+                            .OrderBy(rl => rl.QNum).ToList();
 
                         // PA, FR and LDFR can log several answers per question; only the last is
                         // kept.
