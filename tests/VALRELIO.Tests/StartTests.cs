@@ -31,6 +31,16 @@ namespace VALRELIO.Tests
         }
 
         [Fact]
+        public void BootstrapperFindsTheWmtPlugIn()
+        {
+            var bootstrapper = ServiceLocator.Current.GetInstance<Helpers.Bootstrapper>();
+
+            bootstrapper.Refresh();
+
+            Assert.IsType<WMT.ViewModel.WmtPlugIn>(Assert.Single(bootstrapper.PlugIns));
+        }
+
+        [Fact]
         public void PlacedPlugInIsRegisteredInTheHost()
         {
             var host = (PlugInHost)ServiceLocator.Current.GetInstance<IPlugInHost>();

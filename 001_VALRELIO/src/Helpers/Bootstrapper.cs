@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel.Composition;
 using System.ComponentModel.Composition.Hosting;
+using System.IO;
+using System.Linq;
 using System.Reflection;
 using log4net;
 using VALRELIO.Contracts.Services;
@@ -24,13 +26,16 @@ namespace VALRELIO.Helpers
         }
 
         /// <summary>
-        /// Reads the plug-in assemblies again and fills PlugIns with a new instance of each export
+        /// Reads the plug-in assemblies ("*.ViewModel.dll") again and fills PlugIns with a new
+        /// instance of each export. Only the exported types are composed.
         /// </summary>
         public void Refresh()
         {
             Log.Debug("START");
-            var catalog = new DirectoryCatalog(AppDomain.CurrentDomain.BaseDirectory, "*.ViewModel.dll");
-            using (var container = new CompositionContainer(catalog))
+            var exportedTypes = Directory.GetFiles(AppDomain.CurrentDomain.BaseDirectory, "*.ViewModel.dll")
+                .SelectMany(file => Assembly.LoadFrom(file).GetTypes())
+                .Where(type => type.IsDefined(typeof(ExportAttribute), false));
+            using (var container = new CompositionContainer(new TypeCatalog(exportedTypes)))
             {
                 container.ComposeParts(this);
             }
