@@ -185,6 +185,7 @@ namespace VALRELIO.Tests
             }
 
             Assert.True(result.IsPACompleted);
+            Assert.Equal(19m / 20, result.PAScoreRatio);
             using (var context = new ValrelioContext())
             {
                 var saved = context.WmtResults.Include(r => r.Responses.Select(x => x.WmtQ)).Single(r => r.Id == result.Id);

@@ -142,13 +142,14 @@ namespace VALRELIO.Contracts.Model
         }
 
         /// <summary>
-        /// Paired associates answered correctly; null without PA answers
+        /// Paired associates answered correctly: marked correct, or answered with the target word
+        /// (which the PA screen stores for a correct answer); null without PA answers
         /// </summary>
         public int? GetPAScoreCount()
         {
-            if (!Responses.Any(r => r.PACorrect != null))
+            if (!Responses.Any(r => r.PA != null || r.PACorrect != null))
                 return null;
-            return Responses.Count(r => r.PACorrect == true);
+            return Responses.Count(r => r.PACorrect == true || r.PA == r.WmtQ.Target.Item);
         }
 
         /// <summary>
