@@ -1,3 +1,4 @@
+using System;
 using System.Collections.ObjectModel;
 using System.Linq;
 
@@ -88,7 +89,7 @@ namespace VALRELIO.Contracts.Model
         {
             Patient = patient;
             Language = language;
-            TestDate = System.DateTime.Now;
+            TestDate = DateTime.Now;
         }
 
         #endregion
@@ -114,10 +115,7 @@ namespace VALRELIO.Contracts.Model
         /// </summary>
         public int? GetIRScoreCount()
         {
-            if (!Responses.Any(r => r.IRPrompt != null || r.IRTarget != null))
-                return null;
-            return Responses.Count(r => r.IRPrompt != null && r.IRPrompt == r.WmtQ.Prompt) +
-                   Responses.Count(r => r.IRTarget != null && r.IRTarget == r.WmtQ.Target);
+            return RecognitionCount(r => r.IRPrompt, r => r.IRTarget);
         }
 
         /// <summary>
@@ -125,10 +123,7 @@ namespace VALRELIO.Contracts.Model
         /// </summary>
         public int? GetDRScoreCount()
         {
-            if (!Responses.Any(r => r.DRPrompt != null || r.DRTarget != null))
-                return null;
-            return Responses.Count(r => r.DRPrompt != null && r.DRPrompt == r.WmtQ.Prompt) +
-                   Responses.Count(r => r.DRTarget != null && r.DRTarget == r.WmtQ.Target);
+            return RecognitionCount(r => r.DRPrompt, r => r.DRTarget);
         }
 
         /// <summary>
@@ -157,9 +152,7 @@ namespace VALRELIO.Contracts.Model
         /// </summary>
         public int? GetFRScoreCount()
         {
-            if (!Responses.Any(r => r.FRPrompt != null || r.FRTarget != null))
-                return null;
-            return Responses.Count(r => r.FRPrompt > 0) + Responses.Count(r => r.FRTarget > 0);
+            return RecallCount(r => r.FRPrompt, r => r.FRTarget);
         }
 
         /// <summary>
@@ -167,9 +160,28 @@ namespace VALRELIO.Contracts.Model
         /// </summary>
         public int? GetLDFRScoreCount()
         {
-            if (!Responses.Any(r => r.LDFRPrompt != null || r.LDFRTarget != null))
+            return RecallCount(r => r.LDFRPrompt, r => r.LDFRTarget);
+        }
+
+        /// <summary>
+        /// Prompts and targets chosen right in a recognition subtest; null without its answers
+        /// </summary>
+        private int? RecognitionCount(Func<WmtResponse, WmtQItem> prompt, Func<WmtResponse, WmtQItem> target)
+        {
+            if (!Responses.Any(r => prompt(r) != null || target(r) != null))
                 return null;
-            return Responses.Count(r => r.LDFRPrompt > 0) + Responses.Count(r => r.LDFRTarget > 0);
+            return Responses.Count(r => prompt(r) != null && prompt(r) == r.WmtQ.Prompt) +
+                   Responses.Count(r => target(r) != null && target(r) == r.WmtQ.Target);
+        }
+
+        /// <summary>
+        /// Prompts and targets recalled at least once in a recall subtest; null without its answers
+        /// </summary>
+        private int? RecallCount(Func<WmtResponse, int?> prompt, Func<WmtResponse, int?> target)
+        {
+            if (!Responses.Any(r => prompt(r) != null || target(r) != null))
+                return null;
+            return Responses.Count(r => prompt(r) > 0) + Responses.Count(r => target(r) > 0);
         }
 
         private static decimal? Ratio(int? count, int max)

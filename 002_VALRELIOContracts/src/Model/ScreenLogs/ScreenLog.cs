@@ -127,9 +127,7 @@ namespace VALRELIO.Contracts.Model.ScreenLogs
             WriteHeader(GetType());
             try
             {
-                var path = CsvPath(GetType());
-                Directory.CreateDirectory(Path.GetDirectoryName(path));
-                using (var sw = new StreamWriter(path, true))
+                using (var sw = new StreamWriter(CsvPath(GetType()), true))
                 using (var csv = new CsvWriter(sw))
                 {
                     csv.Configuration.RegisterClassMap(MapOf(GetType()));
