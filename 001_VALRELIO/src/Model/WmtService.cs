@@ -292,8 +292,9 @@ namespace VALRELIO.Model
 
         /// <summary>
         /// For a data source of Valrelio.sdf, the backup is named Valrelio-, then the current time, then
-        /// .sdf, inside ValrelioBackupFolder. An existing file with that name is renamed first. It
-        /// returns true only after the copy succeeds, and copy errors propagate.
+        /// .sdf, inside ValrelioBackupFolder (a relative one lies in the data folder, and is created
+        /// when missing). An existing file with that name is renamed first. It returns true only
+        /// after the copy succeeds, and copy errors propagate.
         /// </summary>
         public bool BackupDB()
         {
@@ -308,7 +309,9 @@ namespace VALRELIO.Model
                         global::VALRELIO.Helpers.DateTimeHelper.CurrentTimeForFileName
                         + System.IO.Path.GetExtension(fullDataSource);
 
-            string fullBackupPath = System.IO.Path.Combine(Settings.Default.ValrelioBackupFolder, filename);
+            string backupFolder = System.IO.Path.Combine(StringConstants.ValrelioAppDataPath, Settings.Default.ValrelioBackupFolder);
+            System.IO.Directory.CreateDirectory(backupFolder);
+            string fullBackupPath = System.IO.Path.Combine(backupFolder, filename);
             //Rename backup if one exists with that name
             if (System.IO.File.Exists(fullBackupPath))
             {
