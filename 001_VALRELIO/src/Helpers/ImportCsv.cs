@@ -62,7 +62,8 @@ namespace VALRELIO.Helpers
 
 			try
 			{
-				var lineCount = File.ReadLines( FileName ).Count();
+				// The header line is not a row: progress counts data rows only.
+				var lineCount = File.ReadLines( FileName ).Count() - 1;
 				int currentLine = 0;
 				using( var stream = new StreamReader( FileName ) )
 				using( var reader = new CsvReader( stream ) )
