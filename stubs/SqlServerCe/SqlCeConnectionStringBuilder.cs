@@ -16,13 +16,6 @@ namespace System.Data.SqlServerCe
         private const string DataDirectoryMacro = "|DataDirectory|";
 
         /// <summary>
-        /// Creates an empty builder.
-        /// </summary>
-        public SqlCeConnectionStringBuilder()
-        {
-        }
-
-        /// <summary>
         /// Creates a builder holding the keys of <paramref name="connectionString"/>.
         /// </summary>
         public SqlCeConnectionStringBuilder(string connectionString)
@@ -32,7 +25,7 @@ namespace System.Data.SqlServerCe
 
         /// <summary>
         /// Gets the full path of the database file ("Data Source" or "DataSource" key), with
-        /// |DataDirectory| expanded; sets the "Data Source" key as given.
+        /// |DataDirectory| expanded.
         /// </summary>
         public string DataSource
         {
@@ -45,20 +38,16 @@ namespace System.Data.SqlServerCe
                 }
                 return ExpandFileName(Convert.ToString(value));
             }
-            set
-            {
-                this["Data Source"] = value;
-            }
         }
 
         /// <summary>
         /// Expands a leading |DataDirectory| from AppDomain data "DataDirectory" (else the
         /// application's base directory) and makes the path absolute, as System.Data.SQLite does
-        /// when it opens the file. An empty name and ":memory:" are returned unchanged.
+        /// when it opens the file. An empty name is returned unchanged.
         /// </summary>
         internal static string ExpandFileName(string fileName)
         {
-            if (string.IsNullOrEmpty(fileName) || fileName.Equals(":memory:", StringComparison.OrdinalIgnoreCase))
+            if (string.IsNullOrEmpty(fileName))
             {
                 return fileName;
             }

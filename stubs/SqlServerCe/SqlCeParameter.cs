@@ -13,13 +13,6 @@ namespace System.Data.SqlServerCe
     public sealed class SqlCeParameter : DbParameter
     {
         /// <summary>
-        /// Creates a parameter with no name and no value.
-        /// </summary>
-        public SqlCeParameter()
-        {
-        }
-
-        /// <summary>
         /// Creates a parameter named <paramref name="name"/> holding <paramref name="value"/>.
         /// </summary>
         public SqlCeParameter(string name, object value)

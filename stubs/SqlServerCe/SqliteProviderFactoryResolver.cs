@@ -22,10 +22,6 @@ namespace System.Data.SqlServerCe
         /// </summary>
         public DbProviderFactory ResolveProviderFactory(DbConnection connection)
         {
-            if (connection == null)
-            {
-                throw new ArgumentNullException(nameof(connection));
-            }
             if (connection is SQLiteConnection)
             {
                 return SQLiteFactory.Instance;

@@ -76,13 +76,12 @@ namespace System.Data.SqlServerCe
         }
 
         /// <summary>
-        /// Tells whether the database file exists (an in-memory database always does).
+        /// Tells whether the database file exists.
         /// </summary>
         protected override bool DbDatabaseExists(
             DbConnection connection, int? commandTimeout, StoreItemCollection storeItemCollection)
         {
-            string path = GetFilePath(connection);
-            return path == null || File.Exists(path);
+            return File.Exists(GetFilePath(connection));
         }
 
         /// <summary>
@@ -102,11 +101,8 @@ namespace System.Data.SqlServerCe
             DbConnection connection, int? commandTimeout, StoreItemCollection storeItemCollection)
         {
             string path = GetFilePath(connection);
-            if (path != null)
-            {
-                Directory.CreateDirectory(Path.GetDirectoryName(path));
-                SQLiteConnection.CreateFile(path);
-            }
+            Directory.CreateDirectory(Path.GetDirectoryName(path));
+            SQLiteConnection.CreateFile(path);
         }
 
         /// <summary>
@@ -116,10 +112,6 @@ namespace System.Data.SqlServerCe
             DbConnection connection, int? commandTimeout, StoreItemCollection storeItemCollection)
         {
             string path = GetFilePath(connection);
-            if (path == null)
-            {
-                return;
-            }
             SQLiteConnection.ClearAllPools();
             foreach (string suffix in FileSuffixes)
             {
@@ -128,18 +120,11 @@ namespace System.Data.SqlServerCe
         }
 
         /// <summary>
-        /// The full path of the connection's database file, or null for an in-memory database.
+        /// The full path of the connection's database file.
         /// </summary>
         private static string GetFilePath(DbConnection connection)
         {
-            if (connection == null)
-            {
-                throw new ArgumentNullException(nameof(connection));
-            }
-            string path = new SqlCeConnectionStringBuilder(connection.ConnectionString).DataSource;
-            return string.IsNullOrEmpty(path) || path.Equals(":memory:", StringComparison.OrdinalIgnoreCase)
-                ? null
-                : path;
+            return new SqlCeConnectionStringBuilder(connection.ConnectionString).DataSource;
         }
     }
 }

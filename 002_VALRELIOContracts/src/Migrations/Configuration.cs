@@ -5,14 +5,12 @@ namespace VALRELIO.Contracts.Migrations
 {
     /// <summary>
     /// Migrations of the database. The schema follows the model through automatic migrations.
-    /// Its full name is the ContextKey of the migration history rows.
     /// </summary>
     public sealed class Configuration : DbMigrationsConfiguration<ValrelioContext>
     {
         public Configuration()
         {
             AutomaticMigrationsEnabled = true;
-            ContextKey = "VALRELIO.Contracts.Migrations.Configuration";
         }
     }
 }

@@ -7,7 +7,7 @@ using CsvHelper.TypeConversion;
 namespace VALRELIO.Contracts.Model.ScreenLogs
 {
     /// <summary>
-    /// Writes the date and time of a log to its CSV file with milliseconds, and reads it back.
+    /// Writes the date and time of a log to its CSV file with milliseconds.
     /// </summary>
     public class ScreenLogDateConverter : DefaultTypeConverter
     {
@@ -16,11 +16,6 @@ namespace VALRELIO.Contracts.Model.ScreenLogs
         public override string ConvertToString(object value, IWriterRow row, MemberMapData memberMapData)
         {
             return ((DateTime)value).ToString(FORMAT, CultureInfo.InvariantCulture);
-        }
-
-        public override object ConvertFromString(string text, IReaderRow row, MemberMapData memberMapData)
-        {
-            return DateTime.ParseExact(text, FORMAT, CultureInfo.InvariantCulture);
         }
     }
 }
