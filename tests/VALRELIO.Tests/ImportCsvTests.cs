@@ -22,11 +22,13 @@ namespace VALRELIO.Tests
             return _name + "," + first + "," + gender + "," + dob + "," + education + ",2020-01-02 10:30,,,," + ir + "," + rest;
         }
 
-        private bool Import(params string[] rows)
+        private ImportCsv Import(params string[] rows)
         {
             var path = Path.Combine(Path.GetTempPath(), _name + ".csv");
             File.WriteAllLines(path, new[] { Header }.Concat(rows));
-            return new ImportCsv(path).Import();
+            var import = new ImportCsv(path);
+            Assert.True(import.Import());
+            return import;
         }
 
         /// <summary>Each stored patient of this test as "first gender education dob: scores of each result"</summary>
@@ -47,11 +49,11 @@ namespace VALRELIO.Tests
         [Fact]
         public void ImportAddsEachPatientOnceWithAResultPerScoredRow()
         {
-            Assert.True(Import(
+            Assert.Equal(100, Import(
                 Row("Ann", "Female", "1970-05-02", "Secondary", "2.5", "\"1,5\",0.5,4,,1,2,1.25,\"2,5\","),
                 Row("Ann", "Female", "1970-05-02", "Secondary", "2"),
                 Row("Bob", "?", "?", "?", ""),
-                Row("", "Male", "", "Primary", "2")));
+                Row("", "Male", "", "Primary", "2")).Progress);
 
             Assert.Equal("Ann Female Secondary 1970-05-02:" +
                 " [2020-01-02 10:30 IRDR=2.5/2.5 IRDR_DR=1.5/2.5 IRDR_CNS=0.5/2.5 MC=4/5 FR=1/2.5 FRLD=2/2.5 RT 1.25;2.5;]" +

@@ -1,4 +1,6 @@
 using System.Collections.Generic;
+using System.IO;
+using System.Linq;
 using CommonServiceLocator;
 using GalaSoft.MvvmLight.Ioc;
 using GalaSoft.MvvmLight.Messaging;
@@ -71,6 +73,12 @@ namespace VALRELIO.Tests
             var states = new List<ActivationStates>();
             Messenger.Default.Register<TestWindowActivationMessage>(this, m => states.Add(m.State));
             var hooks = (KeyMouseHookManager)ServiceLocator.Current.GetInstance<IKeyMouseHookManager>();
+            // Virtual keys: A, 5, keypad 5, Backspace, Enter, left Shift; Escape, Tab, Alt, left Windows
+            var keys = new[] { 0x41, 0x35, 0x65, 0x08, 0x0D, 0xA0, 0x1B, 0x09, 0x12, 0x5B };
+            hooks.AllowMouseAndSomePasswordKeys();
+            Assert.Equal(new[] { true, true, true, true, true, true, false, false, false, false }, keys.Select(hooks.IsKeyAllowed));
+            hooks.AllowMouse(true);
+            Assert.DoesNotContain(true, keys.Select(hooks.IsKeyAllowed));
             hooks.AllowMouse(false);
 
             window.ActivatedCommand.Execute(null);
@@ -80,6 +88,7 @@ namespace VALRELIO.Tests
 
             Assert.Equal(new List<ActivationStates> { ActivationStates.ACTIVATED, ActivationStates.DEACTIVATED }, states);
             Assert.True(hooks.IsMouseAllowed && hooks.IsKeyboardAllowed && !hooks.IsPasswordKeysOnly);
+            Assert.All(keys, key => Assert.True(hooks.IsKeyAllowed(key)));
         }
 
         [Theory]
@@ -98,10 +107,9 @@ namespace VALRELIO.Tests
         }
 
         [Fact]
-        public void WrongRegistrationCodeLeavesTheViewOpen()
+        public void RegistrationWithTheNameLeftEmptyIsRefusedAndLeavesTheViewOpen()
         {
             var regCode = _app.Locator.RegCode;
-            regCode.PsychName = "Dr Jane Test";
             regCode.SessionId = 12345;
             regCode.RegCode = "0123456789ABCDEF";
             var view = new View();
@@ -110,6 +118,7 @@ namespace VALRELIO.Tests
 
             Assert.Equal(LicenseStatus.Invalid, regCode.Status);
             Assert.False(view.Closed);
+            Assert.False(File.Exists(License.EncryptedFilePath));
         }
 
         // The dialog service the view model keeps (never calls) is WPF, which Mono cannot load.

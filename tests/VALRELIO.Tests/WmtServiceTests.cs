@@ -4,6 +4,7 @@ using System.Linq;
 using CommonServiceLocator;
 using VALRELIO.Contracts.Helpers;
 using VALRELIO.Contracts.Model;
+using VALRELIO.Contracts.Resources;
 using VALRELIO.Contracts.Services;
 using Xunit;
 
@@ -77,12 +78,8 @@ namespace VALRELIO.Tests
             var loaded = Wmt.LoadSubtestScores(rslt);
             loaded.CalculateScore();
             Assert.Equal(2m / 40, loaded.IRScoreRatio);
-            using (var ctx = new ValrelioContext())
-            {
-                var stored = ctx.CompleteWmtResult(rslt);
-                Assert.True(stored.IsIRCompleted && stored.IsDRCompleted);
-                Assert.Equal("P1", stored.Responses.Single().IRPrompt.Item);
-            }
+            Assert.True(loaded.IsIRCompleted && loaded.IsDRCompleted);
+            Assert.Equal("P1", loaded.Responses.Single().IRPrompt.Item);
         }
 
         [Fact]
@@ -186,9 +183,25 @@ namespace VALRELIO.Tests
         [Fact]
         public void BackupCopiesDatabaseAndRenamesEarlierOne()
         {
-            var folder = Path.Combine(Path.GetDirectoryName(AppFixture.DatabaseFile), "Backups" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(folder);
+            // Default settings, working folder elsewhere: the backups go into <data folder>/Backups, made here
+            var workingFolder = Environment.CurrentDirectory;
+            Environment.CurrentDirectory = Path.GetTempPath();
+            try
+            {
+                AssertTwoBackupsIn(Path.Combine(StringConstants.ValrelioAppDataPath, "Backups"));
+            }
+            finally
+            {
+                Environment.CurrentDirectory = workingFolder;
+            }
+
+            var folder = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "TestData", "SetBackups");
             VALRELIO.Properties.Settings.Default.ValrelioBackupFolder = folder;
+            AssertTwoBackupsIn(folder);
+        }
+
+        private void AssertTwoBackupsIn(string folder)
+        {
             var name = "Valrelio-" + DateTime.Now.ToString("yyMMdd");
             Assert.True(Wmt.BackupDB());
             Assert.True(Wmt.BackupDB());
