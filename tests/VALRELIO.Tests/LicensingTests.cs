@@ -5,6 +5,7 @@ using System.Linq;
 using Licensing.Helpers;
 using Licensing.Model;
 using Licensing.Services;
+using Microsoft.Win32;
 using Xunit;
 
 namespace VALRELIO.Tests
@@ -41,6 +42,34 @@ namespace VALRELIO.Tests
             Assert.Equal(DateTime.MinValue, registration.WmtExpiryDate);
             Assert.Equal(string.Empty, registration.GetUntrimmedPsychName());
             Assert.Null(registration.ConvertFromOldLicense());
+        }
+
+        [Fact]
+        public void KeyGoesToBothKeyFilesAndTheRegistryWhenTheSecondFolderIsNotMadeYet()
+        {
+            const string keyName = "SOFTWARE\\FenrizaFullSoftware";
+            var savedKey = Registry.CurrentUser.OpenSubKey(keyName)?.GetValue("Config");
+            var folder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
+            Directory.CreateDirectory(folder);
+            var files = new EncryptedFileInfo(Path.Combine(folder, "Temp.txt"), Path.Combine(folder, "Config.txt"),
+                Path.Combine(folder, "Key.txt"), Path.Combine(folder, "New", "Key.txt"));
+            try
+            {
+                new AESEncryption(new License(new List<LicenseProperty>()), files).EncryptAndWriteFile();
+
+                var key = File.ReadAllLines(files.EncryptKeyFile).Single();
+                Assert.Equal(key, File.ReadAllLines(files.DuplicateEncryptKeyFile).Single());
+                Assert.Equal(key, Registry.CurrentUser.OpenSubKey(keyName).GetValue("Config"));
+            }
+            finally
+            {
+                Directory.Delete(folder, true);
+                // A key this user already keeps is put back
+                if (savedKey == null)
+                    Registry.CurrentUser.DeleteSubKeyTree(keyName, false);
+                else
+                    Registry.CurrentUser.CreateSubKey(keyName).SetValue("Config", savedKey);
+            }
         }
 
         [Fact]

@@ -461,6 +461,8 @@ namespace Licensing.Model
                     Log.Debug("Wrote to EncFile");
                 }
 
+                // The duplicate key file lies in a folder of its own, which nothing else creates.
+                Directory.CreateDirectory(Path.GetDirectoryName(EncryptedFileInfo.DuplicateEncryptKeyFile));
                 using (var fs = new StreamWriter(EncryptedFileInfo.DuplicateEncryptKeyFile, false, Encoding.UTF8))
                 {
                     fs.WriteLine(encKey);
