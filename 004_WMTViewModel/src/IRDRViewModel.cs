@@ -541,7 +541,7 @@ namespace WMT.ViewModel
                             WmtResult.IsDRCompleted = true;
                         }
                         this.ExecuteSetNextSubtestCommand();
-                        // Reset restores the index to -1 and empties the responses so the DR run
+                        // Reset restores both indexes to -1 and empties the responses so the DR run
                         // starts clean. It is called after saving, because the copy above reads
                         // _responses.
                         this.Reset();
@@ -566,6 +566,7 @@ namespace WMT.ViewModel
         {
             Log.Info("In Reset method of IRDRVM");
             this._presentationIndex = -1;
+            this.SelectedQIndex = -1;
             this._responses.Clear();
         }
 
