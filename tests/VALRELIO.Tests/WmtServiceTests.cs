@@ -183,6 +183,8 @@ namespace VALRELIO.Tests
         [Fact]
         public void BackupCopiesDatabaseAndRenamesEarlierOne()
         {
+            // The database is made on first use, as once the program has run
+            Wmt.GetAllPatients();
             // Default settings, working folder elsewhere: the backups go into <data folder>/Backups, made here
             var workingFolder = Environment.CurrentDirectory;
             Environment.CurrentDirectory = Path.GetTempPath();
