@@ -30,6 +30,7 @@ namespace VALRELIO.Tests
             Assert.NotNull(ServiceLocator.Current.GetInstance<IDummyNamesService<DummyName>>());
             Assert.NotNull(ServiceLocator.Current.GetInstance<IKeyMouseHookManager>());
             Assert.NotNull(ServiceLocator.Current.GetInstance<IPlugInHost>());
+            Assert.NotNull(_app.Locator.Dialog);
         }
 
         [Fact]

@@ -73,7 +73,11 @@ namespace VALRELIO.Helpers
             formattedText.TextAlignment = TextAlignment.Right;
           }
 
-          formattedTextLocation.X += imgBounds.Width - formattedText.Width;
+          // As with Center, right-aligned text already ends at the right edge of the box.
+          if (formattedText.TextAlignment != TextAlignment.Right)
+          {
+            formattedTextLocation.X += imgBounds.Width - formattedText.Width;
+          }
           break;
       }
 

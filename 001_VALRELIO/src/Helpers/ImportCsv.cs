@@ -54,7 +54,7 @@ namespace VALRELIO.Helpers
 
 		/// <summary>
 		/// Reads the file twice: once to count lines for progress, then to parse the rows. Any
-		/// exception is logged and shown in a dialog.
+		/// exception is logged and shown in a dialog, and the import returns false.
 		/// </summary>
 		public bool Import()
 		{
@@ -209,6 +209,7 @@ namespace VALRELIO.Helpers
 				// File.ReadLines has the potential to throw an Exception, in which case, abort
 				Log.Error( "Error importing from backup", ex );
 				DialogService.ShowErrorMessage( "Error importing from backup", ex );
+				return false;
 			}
 
 			Log.Debug( "END" );

@@ -208,7 +208,7 @@ namespace VALRELIO.Model
         /// </summary>
         WmtResponse IWmtService.GetResponseByQ(WmtResult result, WmtQ q)
         {
-            Log.Debug("START result:" + result ?? "null, q" + q);
+            Log.Debug("START result:" + (result ?? (object)"null") + ", q" + q);
             WmtResponse resp = context.WmtResponses.Where(r => r.WmtResult.Id == result.Id).Where(r => r.WmtQ.QNum == q.QNum).First();
             Log.Debug("END resp:" + resp);
             return resp;
@@ -261,8 +261,9 @@ namespace VALRELIO.Model
 
         /// <summary>
         /// Soft delete. The row and its results stay, and only IsDeleted is set, which
-        /// GetAllPatients, GetPreviouslySelectedPatient and GetWmtResultsByPatient honour. If the
-        /// patient is not found or the save fails, it shows a message box and returns null.
+        /// GetAllPatients, GetPreviouslySelectedPatient and GetWmtResultsByPatient honour. A deleted
+        /// patient who was current is current no more. If the patient is not found or the save
+        /// fails, it shows a message box and returns null.
         /// </summary>
         public Patient DeletePatient(Patient pat)
         {
@@ -276,6 +277,8 @@ namespace VALRELIO.Model
                     patToDelete.IsDeleted = true;
                     context.SaveChanges();
                     SetCurrentPatient(null);
+                    if (_selectedPatient == patToDelete)
+                        _selectedPatient = null;
                     Log.Debug("END patToDelete:" + patToDelete);
                     return patToDelete;
                 }
@@ -433,35 +436,39 @@ namespace VALRELIO.Model
         {
             Log.Debug("START defaultLanguage:" + defaultLanguage);
             Language currDefault = GetDefaultLanguage();
-            context.Database.BeginTransaction();
-            context.Languages.Where(l => l.Id == currDefault.Id).Single().IsDefault = false;
-            //Save changed in old default language
-            currDefault.IsDefault = false;
-            try
+            // Disposing the transaction rolls it back if an error ends the method before the
+            // commit or rollback below, so it does not stay open on the shared context
+            using (context.Database.BeginTransaction())
             {
-                context.SaveChanges();
-            }
-            catch (Exception e)
-            {
-                Log.Error("Error Removing IsDefault from previous default language", e);
-            }
-            //Set new default
-            context.Languages.Where(l => l.Id == defaultLanguage.Id).Single().IsDefault = true;
-            try
-            {
-                context.SaveChanges();
-            }
-            catch (Exception e)
-            {
-                Log.Error("Error Setting IsDefault to new default language", e);
-            }
-            if (VerifyNoErrorsWithLanguages())
-            {
-                context.Database.CurrentTransaction.Commit();
-            }
-            else
-            {
-                context.Database.CurrentTransaction.Rollback();
+                context.Languages.Where(l => l.Id == currDefault.Id).Single().IsDefault = false;
+                //Save changed in old default language
+                currDefault.IsDefault = false;
+                try
+                {
+                    context.SaveChanges();
+                }
+                catch (Exception e)
+                {
+                    Log.Error("Error Removing IsDefault from previous default language", e);
+                }
+                //Set new default
+                context.Languages.Where(l => l.Id == defaultLanguage.Id).Single().IsDefault = true;
+                try
+                {
+                    context.SaveChanges();
+                }
+                catch (Exception e)
+                {
+                    Log.Error("Error Setting IsDefault to new default language", e);
+                }
+                if (VerifyNoErrorsWithLanguages())
+                {
+                    context.Database.CurrentTransaction.Commit();
+                }
+                else
+                {
+                    context.Database.CurrentTransaction.Rollback();
+                }
             }
             Log.Debug("END defaultLanguage:" + defaultLanguage);
             return defaultLanguage;
@@ -651,6 +658,8 @@ namespace VALRELIO.Model
             catch (Exception e)
             {
                 Log.Error("Error", e);
+                // Not tracked any more, so later saves do not try the failed log again
+                context.Entry(log).State = EntityState.Detached;
                 return null;
             }
             

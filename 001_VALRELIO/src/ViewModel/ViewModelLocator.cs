@@ -101,9 +101,10 @@ namespace VALRELIO.ViewModel
             SimpleIoc.Default.Register<ScreenReportViewModel>();
             SimpleIoc.Default.Register<ScreenReportBuilderViewModel>();
           }
-          catch (TargetInvocationException)
+          catch (TargetInvocationException ex)
           {
-            // design mode
+            // design mode, or a view model created here (MainViewModel) whose constructor threw
+            Log.Error("ViewModelLocator.cs Exception", ex);
           }
           catch (Exception ex)
           {
