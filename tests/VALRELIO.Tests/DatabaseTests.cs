@@ -1,3 +1,4 @@
+using System.Collections.ObjectModel;
 using System.IO;
 using System.Data.Entity;
 using System.Linq;
@@ -24,6 +25,14 @@ namespace VALRELIO.Tests
                 Assert.NotNull(context.WmtQs.First().Extra2);
             }
             Assert.True(File.Exists(AppFixture.DatabaseFile));
+        }
+
+        [Fact]
+        public void SortKeepsEqualValuesTogether()
+        {
+            var values = new ObservableCollection<int> { 3, 1, 2, 1 };
+            values.Sort();
+            Assert.Equal(new[] { 1, 1, 2, 3 }, values);
         }
     }
 }

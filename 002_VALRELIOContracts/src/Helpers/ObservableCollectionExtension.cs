@@ -10,7 +10,7 @@ namespace VALRELIO.Contracts.Helpers
         {
             var sorted = collection.OrderBy(x => x).ToList();
             for(int i = 0; i < sorted.Count();i++)
-                collection.Move(collection.IndexOf(sorted[i]), i);
+                collection.Move(collection.ToList().IndexOf(sorted[i], i), i);
         }
     }
 }
