@@ -530,8 +530,8 @@ namespace WMT.ViewModel
                             Log.Error("Error", exc);
                         }
 
-                        // This must run before ExecuteSetNextSubtestCommand, which reads
-                        // IsIRCompleted to log which part finished.
+                        // This must run before ExecuteSetNextSubtestCommand, which saves the
+                        // result with this flag.
                         if (WmtResult.IsIRCompleted == false)
                         {
                             WmtResult.IsIRCompleted = true;
@@ -572,7 +572,7 @@ namespace WMT.ViewModel
 
         protected override void ExecuteSetNextSubtestCommand()
         {
-            var part = WmtResult.IsIRCompleted ? "DR" : "IR";
+            var part = WmtResult.NextSubtest == WmtSubtestNames.IR || WmtResult.NextSubtest == WmtSubtestNames.NotStarted ? "IR" : "DR";
             Log.Info("Completed " + part + ".  Saving to DB.  WmtResultId:" + WmtResult.Id);
             try
             {

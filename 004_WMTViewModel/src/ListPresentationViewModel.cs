@@ -175,8 +175,9 @@ namespace WMT.ViewModel
                         // uses the language's reading direction.
                         ChangeColumnsIfRTL();
                         // Reset before the first Q is set, so that a screen that is loaded again
-                        // can navigate and present.
+                        // can navigate and present from the first pair.
                         HasNavigated = false;
+                        _currIndex = 1;
                         // The pause must be lifted before the first Q is set; otherwise
                         // SetNextQIfNotPaused would refuse to advance.
                         PausedPresentation = false;

@@ -93,6 +93,8 @@ namespace VALRELIO.Tests
                     vm.SkipListPresentationCommand.Execute(null);
                     vm.SkipListPresentationCommand.Execute(null);
                     Assert.Equal(1, inbox.Count);
+                    vm.LoadedCommand.Execute(null); // the list is presented a second time
+                    Assert.Equal(1, vm.SelectedQ.QNum);
                 }
             }
             finally
