@@ -572,12 +572,12 @@ namespace WMT.ViewModel
 
         protected override void ExecuteSetNextSubtestCommand()
         {
-            var part = WmtResult.NextSubtest == WmtSubtestNames.IR || WmtResult.NextSubtest == WmtSubtestNames.NotStarted ? "IR" : "DR";
-            Log.Info("Completed " + part + ".  Saving to DB.  WmtResultId:" + WmtResult.Id);
+            var isIRPart = WmtResult.NextSubtest == WmtSubtestNames.IR || WmtResult.NextSubtest == WmtSubtestNames.NotStarted;
+            Log.Info("Completed " + (isIRPart ? "IR" : "DR") + ".  Saving to DB.  WmtResultId:" + WmtResult.Id);
             try
             {
                 // If IR was completed, set the next subtest to DR
-                if (WmtResult.NextSubtest == WmtSubtestNames.IR || WmtResult.NextSubtest == WmtSubtestNames.NotStarted)
+                if (isIRPart)
                 {
                     WmtResult.NextSubtest = WmtSubtestNames.DR;
                     Log.Info("Set NextSubtest to DR");
