@@ -104,7 +104,7 @@ namespace WMT.ViewModel
                     {
                         Log.Debug("FRVM: LoadedCommand");
                         KeyHookManager.AllowAll();
-                        ScreenLog.WriteLog(Name, ScreenActions.Loaded, (TestResult)WmtResult);
+                        ScreenLog.WriteLog(Name, ScreenActions.Loaded, WmtResult);
                         // The flag picks which log headers are written, so the FR pass writes FR
                         // headers and the LDFR pass writes LDFR headers into their own files.
                         if (!WmtResult.IsFRCompleted)

@@ -581,16 +581,16 @@ namespace WMT.ViewModel
                 {
                     WmtResult.NextSubtest = WmtSubtestNames.DR;
                     Log.Info("Set NextSubtest to DR");
-                    var wmtResult = WmtService.UpdateEntity(WmtResult);
-                    _IRRespLogManager.VerifySubtestScoreFromRespLogs(WmtQs.ToList(), wmtResult);
+                    var dbWmtResult = WmtService.UpdateEntity(WmtResult);
+                    _IRRespLogManager.VerifySubtestScoreFromRespLogs(WmtQs.ToList(), dbWmtResult);
                     WmtService.UpdateEntity(WmtResult);
                 }
                 else
                 {
                     WmtResult.NextSubtest = WmtSubtestNames.MC;
                     Log.Info("Set NextSubtest to MC");
-                    var wmtResult = WmtService.UpdateEntity(WmtResult);
-                    _DRRespLogManager.VerifySubtestScoreFromRespLogs(WmtQs.ToList(), wmtResult);
+                    var dbWmtResult = WmtService.UpdateEntity(WmtResult);
+                    _DRRespLogManager.VerifySubtestScoreFromRespLogs(WmtQs.ToList(), dbWmtResult);
                 }
             }
             catch (Exception exc)

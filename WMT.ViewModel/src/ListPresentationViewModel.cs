@@ -247,9 +247,7 @@ namespace WMT.ViewModel
                 // rather than retrying it; it does not wait for the pause to end.
                 if (_pausedPresentation)
                 {
-                    string msg = 
-                        "PausedPresentation = true, so did not set SelectedQ";
-                    Log.Debug(msg);
+                    Log.Debug("PausedPresentation = true, so did not set SelectedQ");
                     return;
                 }
 

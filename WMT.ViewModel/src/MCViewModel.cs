@@ -9,7 +9,6 @@ using System.Windows.Media;
 using GalaSoft.MvvmLight.Command;
 using GalaSoft.MvvmLight.Messaging;
 using log4net;
-using VALRELIO.Contracts.Core;
 using VALRELIO.Contracts.Helpers;
 using VALRELIO.Contracts.Model;
 using VALRELIO.Contracts.Model.RespLogs;
@@ -146,9 +145,9 @@ namespace WMT.ViewModel
                             MCItems = SelectedQ.GetWmtQItems().OrderBy(i => i.MCIndex).ToObservableCollection<WmtQItem>();
                             // Every choice needs its image path set for the current language and
                             // question number before the view draws it.
-                            foreach (var prompt in this.MCItems)
+                            foreach (var item in this.MCItems)
                             {
-                                prompt.SetCurrentImageUriString(WmtResult.Language.Name, "MC\\", SelectedQ.QNum);
+                                item.SetCurrentImageUriString(WmtResult.Language.Name, "MC\\", SelectedQ.QNum);
                             }
 
                             ScreenLog.WriteLog(new MCScreenLog(WmtResult, SelectedQ.QNum, _selectedQ.PromptId, _mcItems));
@@ -240,7 +239,7 @@ namespace WMT.ViewModel
 
                                 respLog = new MCRespLog("MC", SelectedQ.QNum, qItem.Id, rt, this.WmtResult);
                                 Log.Info(respLog);
-                                (respLog as MCRespLog).WriteRecord();
+                                respLog.WriteRecord();
                             }
                             catch (Exception ex)
                             {

@@ -338,16 +338,16 @@ namespace WMT.ViewModel
 
                     // Logs "Correct" or the typed text. A response already marked correct through
                     // PACorrect keeps "Correct" even when new text is given.
-                    String correct = isCorrect ? "Correct" : response;
+                    String loggedResponse = isCorrect ? "Correct" : response;
                     if (CurrentResponse.PACorrect != null)
                     {
                         if (CurrentResponse.PACorrect.Value == true)
                         {
-                            correct = "Correct";
+                            loggedResponse = "Correct";
                         }
                     }
 
-                    respLog = new PARespLog(SelectedQ.QNum, correct, this.WmtResult);
+                    respLog = new PARespLog(SelectedQ.QNum, loggedResponse, this.WmtResult);
                     Log.Info(respLog);
                     respLog.WriteRecord();
                 }

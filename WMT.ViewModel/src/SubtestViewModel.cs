@@ -4,7 +4,6 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using System.Reflection;
 using log4net;
-using VALRELIO.Contracts.Core;
 using VALRELIO.Contracts.Helpers;
 using VALRELIO.Contracts.Model;
 using VALRELIO.Contracts.Model.RespLogs;
