@@ -42,8 +42,7 @@ namespace VALRELIO.Contracts.Helpers
                     {
                         Log.Info("Existing DB was initially created by a VALRELIO version LATER THAN VALRELIO v1.0 or v1.1");
 
-                        string currentLatestMigrationName = GetMigrationId(context, latestMigrationName);
-                        if (currentLatestMigrationName == null)
+                        if (GetMigrationId(context, latestMigrationName) == null)
                         {
                             byte[] liveDbHack = {1, 2, 3, 4, 5, 6, 7, 8};
                             // ExecuteSqlCommand returns the number of affected rows. Anything
@@ -136,19 +135,19 @@ namespace VALRELIO.Contracts.Helpers
                 DBVersion lastDbVersion = GetLatestDBVersion(context);
 
                 // This get release version
-                Version gpmVersion = System.Reflection.Assembly.GetEntryAssembly().GetName().Version;
+                Version appVersion = System.Reflection.Assembly.GetEntryAssembly().GetName().Version;
 
                 // A record is added when none is stored yet or the stored latest version compares
                 // below the running version. Equal or older versions add nothing.
-                if (gpmVersion != null && (lastDbVersion == null || lastDbVersion.CompareTo(gpmVersion) < 0))
+                if (appVersion != null && (lastDbVersion == null || lastDbVersion.CompareTo(appVersion) < 0))
                 {
                     // Create a new DBVersion record
                     DBVersion newDbVersion = new DBVersion
                     {
-                        ValrelioMajor = gpmVersion.Major,
-                        ValrelioMinor = gpmVersion.Minor,
-                        ValrelioBuild = gpmVersion.Build,
-                        ValrelioRevision = gpmVersion.Revision,
+                        ValrelioMajor = appVersion.Major,
+                        ValrelioMinor = appVersion.Minor,
+                        ValrelioBuild = appVersion.Build,
+                        ValrelioRevision = appVersion.Revision,
                         AppliedDate = DateTime.Now
                     };
 

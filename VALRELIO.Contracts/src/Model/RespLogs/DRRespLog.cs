@@ -1,5 +1,4 @@
 using VALRELIO.Contracts.Model.ScreenLogs;
-using VALRELIO.Contracts.Model.TestElements.WmtTests;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
 using log4net;

@@ -37,15 +37,15 @@ namespace VALRELIO.Contracts.Model.RespLogs
                 RL respLog = new RL();
 
                 // The FileInfo Length is read after File.Create; the file must exist by then.
-                FileInfo dbInfo = new FileInfo(CsvPath);
-                dbInfo.Directory.Create();
+                FileInfo csvFileInfo = new FileInfo(CsvPath);
+                csvFileInfo.Directory.Create();
 
                 if (!File.Exists(CsvPath))
                 {
                     var file = File.Create(CsvPath);
                     file.Close();
                 }
-                if (dbInfo.Length == 0)
+                if (csvFileInfo.Length == 0)
                 {
                     using (StreamWriter sw = new StreamWriter(CsvPath, true))
                     {
@@ -143,8 +143,7 @@ namespace VALRELIO.Contracts.Model.RespLogs
                     }
                     else
                     {
-                        string msg = "Error - dbRaw != raw.  dbRaw = " + dbRawValue.Value + ", raw = " + rawScore;
-                        _errorMsgsBuilder.Append(msg);
+                        _errorMsgsBuilder.Append("Error - dbRaw != raw.  dbRaw = " + dbRawValue.Value + ", raw = " + rawScore);
                         // For oral results a mismatch is reported but marked as possibly expected.
                         if (rslt.IsOral)
                         {
@@ -190,9 +189,9 @@ namespace VALRELIO.Contracts.Model.RespLogs
             for (int x = respLogs.Count - 1; x >= 0; x--)
             {
                 T respLog = respLogs[x];
-                T firstOrDefault = newList.Where(rl => rl.QNum == respLog.QNum && rl.RespDesc == respLog.RespDesc)
+                T keptLog = newList.Where(rl => rl.QNum == respLog.QNum && rl.RespDesc == respLog.RespDesc)
                     .FirstOrDefault();
-                if (firstOrDefault == null)
+                if (keptLog == null)
                 {
                     newList.Insert(0, respLog);
                 }

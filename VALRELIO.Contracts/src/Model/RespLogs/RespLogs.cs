@@ -42,7 +42,7 @@ namespace VALRELIO.Contracts.Model.RespLogs
         /// </summary>
         public bool WriteRecord()
         {
-            bool test = true;
+            bool written = true;
             try
             {
                 // The entity is added here as well, since the list may not yet hold this log.
@@ -54,7 +54,7 @@ namespace VALRELIO.Contracts.Model.RespLogs
             catch (Exception ex)
             {
                 Log.Error("Error", ex);
-                test = false;
+                written = false;
             }
 
             try
@@ -89,9 +89,9 @@ namespace VALRELIO.Contracts.Model.RespLogs
             catch (Exception ex)
             {
                 Log.Error("Error", ex);
-                test = false;
+                written = false;
             }
-            return test;
+            return written;
         }
 
         /// <summary>
