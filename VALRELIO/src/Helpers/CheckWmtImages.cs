@@ -65,9 +65,8 @@ namespace VALRELIO.Helpers
 			foreach( var baseFolder in folders )
 			{
 				// Test 1st to see if common folder path exists
-				var result = AllImagesPresentByFolder( baseFolder );
-				if( result )
-					return result;
+				if( AllImagesPresentByFolder( baseFolder ) )
+					return true;
 			}
 			// No folder holds all the images
 			return false;
@@ -127,7 +126,7 @@ namespace VALRELIO.Helpers
 		/// </summary>
 		private bool HasAllInstructionsImages( string baseFolder )
 		{
-			Log.Debug( "END" );
+			Log.Debug( "START" );
 
 			var instructionsFolder = Path.Combine( baseFolder, @"Instructions\" );
 			if( !Directory.Exists( instructionsFolder ) )

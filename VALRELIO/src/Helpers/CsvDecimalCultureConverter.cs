@@ -38,7 +38,6 @@ namespace VALRELIO.Helpers
                     posibleSeparators.Add(",");
                     posibleSeparators.Add("·");
                     posibleSeparators.Add("'");
-                    String currDecSeparator = culture.NumberFormat.NumberDecimalSeparator;
 
                     // A fresh instance is writable, so only its decimal separator changes between
                     // attempts.
@@ -64,8 +63,7 @@ namespace VALRELIO.Helpers
             }
             catch (Exception e)
             {
-                string msg = "Error parsing text: " + text;
-                Log.Error(msg, e);
+                Log.Error("Error parsing text: " + text, e);
             }
 
             if (val == Decimal.MinValue)

@@ -38,7 +38,6 @@ namespace VALRELIO.Helpers
                     posibleSeparators.Add(",");
                     posibleSeparators.Add("·");
                     posibleSeparators.Add("'");
-                    String currDecSeparator = culture.NumberFormat.NumberDecimalSeparator;
 
                     // Its decimal separator is overwritten on each pass.
                     NumberFormatInfo decCustomFormat = new NumberFormatInfo();
@@ -64,8 +63,7 @@ namespace VALRELIO.Helpers
             catch (Exception e)
             {
                 // The exception is logged and not rethrown here.
-                string msg = "Error parsing text: " + text;
-                Log.Error(msg, e);
+                Log.Error("Error parsing text: " + text, e);
             }
 
             if (val == Double.MinValue)

@@ -198,7 +198,7 @@ namespace VALRELIO.Helpers
 							}
 						}
 						// show some progress
-						var fraction = ( double )currentLine / ( double )lineCount;
+						var fraction = ( double )currentLine / lineCount;
 						var percent = fraction * 100;
 						Progress = Convert.ToInt32( percent );
 					}

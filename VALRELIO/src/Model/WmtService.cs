@@ -330,9 +330,9 @@ namespace VALRELIO.Model
         private string PathFromConnectionString()
         {
             Log.Debug("START");
-            var conStr = new SqlCeConnectionStringBuilder(GetFullConnectionString());
+            var connectionStringBuilder = new SqlCeConnectionStringBuilder(GetFullConnectionString());
             Log.Debug("END");
-            return conStr.DataSource;
+            return connectionStringBuilder.DataSource;
         }
 
         /// <summary>
@@ -562,7 +562,7 @@ namespace VALRELIO.Model
         {
             Log.Debug("START dummyName:" + dummyName);
 
-            var pPath =
+            var baseImageUri =
                 new Uri(
                     @"pack://application:,,,/VALRELIO.Contracts;component/Images/DummyNamesTransparentBase.png",
                     UriKind.Absolute);
@@ -582,7 +582,7 @@ namespace VALRELIO.Model
                                                   Brushes.Black);
             try
             {
-                global::VALRELIO.Helpers.CreateImage.WriteTextToImage(pPath, System.IO.Path.Combine(
+                global::VALRELIO.Helpers.CreateImage.WriteTextToImage(baseImageUri, System.IO.Path.Combine(
                         StringConstants.WmtCommonImagesPath, dummyName.Language.Name, @"DummyNames",
                         dummyName.Name + ".png"), formattedText, HorizontalAlignment.Center, VerticalAlignment.Center);
             }

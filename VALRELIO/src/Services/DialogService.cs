@@ -94,9 +94,8 @@ namespace VALRELIO.Services
             // Return the selected file name 
             if (result == true)
             {
-                string filename = dlg.FileName;
                 Log.Debug("END dlg.FileName:" + dlg.FileName);
-                return filename;
+                return dlg.FileName;
             }
             Log.Debug("END");
             // Null means the user cancelled the dialog.
