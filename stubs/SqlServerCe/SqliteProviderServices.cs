@@ -37,8 +37,7 @@ namespace System.Data.SqlServerCe
 
         private SqliteProviderServices()
         {
-            inner = (DbProviderServices)((IServiceProvider)SQLiteProviderFactory.Instance)
-                .GetService(typeof(DbProviderServices));
+            inner = (DbProviderServices)SQLiteProviderFactory.Instance.GetService(typeof(DbProviderServices));
             AddDependencyResolver(new SingletonDependencyResolver<IDbProviderFactoryResolver>(
                 new SqliteProviderFactoryResolver()));
             AddDependencyResolver(new SingletonDependencyResolver<Func<MigrationSqlGenerator>>(
